@@ -27,9 +27,7 @@ namespace ShortcutTool
             }
 
             Actions action = Actions.UNKNOWN;
-            // Enum.IsDefined matches names exactly and case-sensitively, so the ignoreCase flag on
-            // Parse never changes the result. Lower-case or numeric action strings stay UNKNOWN.
-            if (Enum.IsDefined(typeof(Actions), args[0]))
+            if (Enum.IsDefined(typeof(Actions), args[0].ToUpperInvariant()))
             {
                 action = (Actions)System.Enum.Parse(typeof(Actions), args[0], true);
             }
@@ -53,7 +51,7 @@ namespace ShortcutTool
             {
                 string source = args[1];
                 string dest = args[2];
-                if (File.Exists(source))
+                if (File.Exists(source) && Path.GetFullPath(source) != Path.GetFullPath(dest))
                 {
                     // File.Copy without overwrite and File.Move both throw when the destination
                     // exists, so any existing file there is removed first.
@@ -74,7 +72,7 @@ namespace ShortcutTool
                 {
                     // Directory.Delete without the recursive flag throws on a non-empty folder, so
                     // only empty folders are removed.
-                    if (Directory.Exists(target))
+                    if (Directory.Exists(target) && Directory.GetFileSystemEntries(target).Length == 0)
                         Directory.Delete(target);
                 }
                 else if (type == "FILE")

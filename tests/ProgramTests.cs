@@ -13,7 +13,10 @@ public class ProgramTests
     {
         string exe = Path.Combine(AppContext.BaseDirectory, "../../../../src/bin/Debug/net48/ShortcutTool.exe");
         using (var process = Process.Start("mono", new[] { exe, action, arg1, arg2 }))
+        {
             process.WaitForExit();
+            Assert.Equal(0, process.ExitCode);
+        }
     }
 
     private string MakeFile(string name, string text)
@@ -65,9 +68,10 @@ public class ProgramTests
     [InlineData("MOVE_FILE", false)]
     public void CopyAndMoveOverwriteTheDestination(string action, bool sourceStays)
     {
-        string source = MakeFile("source", "new");
-        Run(action, source, MakeFile("dest", "old"));
-        Assert.Equal("new", File.ReadAllText(Path.Combine(dir, "dest")));
+        string source = MakeFile("source", "new"), dest = MakeFile("dest", "old");
+        Run(action, source, dest);
+        Run(action, dest, dest);
+        Assert.Equal("new", File.ReadAllText(dest));
         Assert.Equal(sourceStays, File.Exists(source));
     }
 
@@ -76,6 +80,7 @@ public class ProgramTests
     {
         string file = MakeFile("file", "text");
         string folder = Directory.CreateDirectory(Path.Combine(dir, "folder")).FullName;
+        Run("DELETE", "DIR", dir);
         Run("DELETE", "FILE", file);
         Run("DELETE", "DIR", folder);
         Assert.False(File.Exists(file));
