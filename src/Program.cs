@@ -29,7 +29,7 @@ namespace ShortcutTool
             Actions action = Actions.UNKNOWN;
             if (Enum.IsDefined(typeof(Actions), args[0].ToUpperInvariant()))
             {
-                action = (Actions)System.Enum.Parse(typeof(Actions), args[0], true);
+                action = (Actions)Enum.Parse(typeof(Actions), args[0], true);
             }
 
             if (action == Actions.SET_ICON)
